@@ -37,7 +37,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToList()) go.destroyed = true;
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); sounds.Clear();
             pendingScene = null; sceneName = null;
-            Time.time = 0f; Time.deltaTime = FrameTime;
+            Time.time = 0f; Time.frame = 0; Time.deltaTime = FrameTime;
             Input.Reset();
             Physics.overlaps.Clear();
             EventSystems.EventSystem.current = null;
@@ -223,7 +223,8 @@ namespace UnityEngine
         public static void Step()
         {
             Time.deltaTime = FrameTime;
-            Time.time += FrameTime;
+            Time.frame++;
+            Time.time = (float)(Time.frame * (double)FrameTime);
             Input.BeginFrame();
             foreach (MonoBehaviour mb in Running().Where(m => !m.started))
             {
@@ -234,7 +235,7 @@ namespace UnityEngine
             Each("FixedUpdate");
             Physics.Step();
             Each("Update");
-            foreach (var due in invokes.Where(i => i.time <= Time.time).ToList())
+            foreach (var due in invokes.Where(i => i.time <= Time.time + 0.0001f).ToList())
             {
                 invokes.Remove(due);
                 if (!due.owner.destroyed) Call(due.owner, due.method, null);
@@ -251,7 +252,7 @@ namespace UnityEngine
             }
             Each("LateUpdate");
             Input.EndFrame();
-            foreach (var due in destroys.Where(d => d.time <= Time.time).ToList())
+            foreach (var due in destroys.Where(d => d.time <= Time.time + 0.0001f).ToList())
             {
                 destroys.Remove(due);
                 DestroyNow(due.target);

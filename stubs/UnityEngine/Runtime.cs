@@ -13,6 +13,7 @@ namespace UnityEngine
 {
     public static class Time
     {
+        internal static long frame;
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
     }
