@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -11,10 +12,12 @@ public static class Commands
 {
     static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
-    /// <summary>The scene object of that name, active or not.</summary>
+    /// <summary>The scene object of that name, active or not; "Name#2" is the second of that name.</summary>
     public static GameObject Find(string name)
     {
-        GameObject found = Engine.SceneObjects().FirstOrDefault(go => go.name == name);
+        string[] parts = name.Split('#');
+        int skip = parts.Length > 1 && int.TryParse(parts[1], out int n) ? n - 1 : 0;
+        GameObject found = Engine.SceneObjects().Where(go => go.name == parts[0]).Skip(skip).FirstOrDefault();
         if (found == null) throw new ArgumentException("no object named " + name);
         return found;
     }
@@ -39,15 +42,37 @@ public static class Commands
                 case "click": Find(words[1]).GetComponent<Button>().onClick.Invoke(); return "";
                 case "select": EventSystem.current.SetSelectedGameObject(Find(words[1])); return "";
                 case "move": Find(words[1]).transform.position = new Vector3(Number(words[2]), Number(words[3]), Number(words[4])); return "";
-                case "send": Find(words[1]).SendMessage(words[2], words.Length > 3 ? Find(words[3]) : null); return "";
+                case "send": Send(Find(words[1]), words[2], words.Length > 3 ? words[3] : null); return "";
                 case "load": Engine.LoadNow(words[1]); return "";
                 case "show": return words.Length > 1 ? Show.Of(Find(words[1])) : Show.Scene();
                 default: return "error: unknown command " + words[0] + "\n";
             }
         }
-        catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException || e is NullReferenceException)
+        catch (Exception e)
         {
-            return "error: " + e.Message + "\n";
+            return "error: " + (e.InnerException ?? e).Message + "\n";
         }
+    }
+
+    /// <summary>
+    /// Calls the method on each script of the object that has it, as SendMessage does: a number
+    /// argument goes to its number parameter, an object name to its object parameter, and the
+    /// object's position to a position.
+    /// </summary>
+    static void Send(GameObject target, string method, string argument)
+    {
+        bool sent = false;
+        foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo found = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (found == null) continue;
+            object[] arguments = found.GetParameters().Select(p =>
+                p.ParameterType == typeof(float) ? Number(argument) :
+                p.ParameterType == typeof(GameObject) && !float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? Find(argument) :
+                p.ParameterType == typeof(Vector3) ? (object)target.transform.position : null).ToArray();
+            found.Invoke(script, arguments);
+            sent = true;
+        }
+        if (!sent) throw new ArgumentException(target.name + " has no method " + method);
     }
 }

@@ -25,6 +25,8 @@ public static partial class Scenes
         AddMap("Weapons", "Fire", "Tactical Equipment", "Slide");
         Engine.scenes["Logo"] = Logo;
         Engine.scenes["Title"] = Title;
+        Engine.scenes["Main"] = MainScene;
+        Engine.scenes["EndingA"] = Begin;
     }
 
     static void AddMap(string name, params string[] actions)
@@ -52,17 +54,21 @@ public static partial class Scenes
         return Make(name, parent, typeof(T)).GetComponent<T>();
     }
 
-    /// <summary>The ranking board: ten rows of time and treasure, the mode text and its arrows.</summary>
-    public static TresureLeaderboard2 Board(Transform parent)
+    /// <summary>
+    /// The ranking board: the component on an object of its own, its ten rows of time and
+    /// treasure, mode text and arrows under the panel that shows them.
+    /// </summary>
+    public static TresureLeaderboard2 Board(Transform panel)
     {
-        TresureLeaderboard2 board = Add<TresureLeaderboard2>("RankingBoard", parent);
+        TresureLeaderboard2 board = Add<TresureLeaderboard2>("RankingBoard");
         board.gameObject.AddComponent<AudioSource>();
         board.buttonSound = new AudioClip("Switch");
-        board.rankTexts = Enumerable.Range(1, 10).Select(i => Add<TMPro.TextMeshProUGUI>("Time" + i, board.transform)).ToArray();
-        board.treasureTexts = Enumerable.Range(1, 10).Select(i => Add<TMPro.TextMeshProUGUI>("Treasure" + i, board.transform)).ToArray();
-        board.modeText = Add<TMPro.TextMeshProUGUI>("Mode", board.transform);
-        board.leftImage = Make("SortLeft", board.transform);
-        board.rightImage = Make("SortRight", board.transform);
+        Transform rows = panel != null ? panel : board.transform;
+        board.rankTexts = Enumerable.Range(1, 10).Select(i => Add<TMPro.TextMeshProUGUI>("Time" + i, rows)).ToArray();
+        board.treasureTexts = Enumerable.Range(1, 10).Select(i => Add<TMPro.TextMeshProUGUI>("Treasure" + i, rows)).ToArray();
+        board.modeText = Add<TMPro.TextMeshProUGUI>("Mode", rows);
+        board.leftImage = Make("SortLeft", rows);
+        board.rightImage = Make("SortRight", rows);
         return board;
     }
 
