@@ -44,7 +44,7 @@ public static class Commands
                 case "move": Find(words[1]).transform.position = new Vector3(Number(words[2]), Number(words[3]), Number(words[4])); return "";
                 case "send": Send(Find(words[1]), words[2], words.Length > 3 ? words[3] : null); return "";
                 case "load": Engine.LoadNow(words[1]); return "";
-                case "show": return words.Length > 1 ? Show.Of(Find(words[1])) : Show.Scene();
+                case "show": return words.Length > 1 ? Show.Of(Find(string.Join(" ", words.Skip(1)))) : Show.Scene();
                 default: return "error: unknown command " + words[0] + "\n";
             }
         }
@@ -55,20 +55,21 @@ public static class Commands
     }
 
     /// <summary>
-    /// Calls the method on each script of the object that has it, as SendMessage does: a number
-    /// argument goes to its number parameter, an object name to its object parameter, and the
-    /// object's position to a position.
+    /// Calls the method on each component of the object that has it, as SendMessage does: a number
+    /// argument goes to its number parameter, an object name to its object parameter, the word
+    /// itself to a text parameter, and the object's position to a position.
     /// </summary>
     static void Send(GameObject target, string method, string argument)
     {
         bool sent = false;
-        foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+        foreach (Component script in target.GetComponents<Component>())
         {
             MethodInfo found = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (found == null) continue;
             object[] arguments = found.GetParameters().Select(p =>
                 p.ParameterType == typeof(float) ? Number(argument) :
                 p.ParameterType == typeof(GameObject) && !float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? Find(argument) :
+                p.ParameterType == typeof(string) ? argument :
                 p.ParameterType == typeof(Vector3) ? (object)target.transform.position : null).ToArray();
             found.Invoke(script, arguments);
             sent = true;

@@ -19,6 +19,11 @@ public static partial class Scenes
         new Vector3(-20, 0, 20), new Vector3(0, 0, 25), new Vector3(20, 0, 20), new Vector3(-20, 0, -20), new Vector3(20, 0, -20),
     };
 
+    static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     static readonly Vector3 Unit = new Vector3(1, 1, 1);
 
     static GameObject Shown(string name, Transform parent = null, params Type[] components)
@@ -133,8 +138,11 @@ public static partial class Scenes
         for (int i = 0; i < hazards.Length; i++)
             Box(hazards[i] + "Hazard", new Vector3(-8, 0, -4 - 4 * i), new Vector3(0, 0.5f, 0), Unit, true, hazards[i]);
 
+        GameObject camera = manager.player.transform.Find("Main Camera").gameObject;
         details = () => new[]
         {
+            "blood effect " + (camera.GetComponent<CameraFilterPack_AAA_Blood_Hit>().enabled ? "on" : "off")
+                + ", shield effect " + (camera.GetComponent<CameraFilterPack_FX_Plasma>().enabled ? "on" : "off"),
             "HPMax " + GameManager.HPMax + ", player health " + manager.player.GetComponent<SimplePlayerHealth>().health
                 + ", ammo " + manager.weaponManager.GetComponent<WeaponManager>().ammo,
             "icons owned: " + string.Join(" ", manager.iconManager.iconImages.Where(i => i.sprite.name != "Locked").Select(i => i.sprite.name)),
@@ -172,6 +180,29 @@ public static partial class Scenes
         shot.shieldSound = new AudioClip("Shield");
         GameObject bullet = Engine.MakePrefab(Make("Bullet", null, typeof(BulletController)));
         shot.bullet = bullet;
+
+        RightStick look = camera.AddComponent<RightStick>();
+        SetField(look, "inputActions", input);
+        SetField(look, "playerBody", player.transform);
+        GameObject soldier = Make("Soldier", player.transform, typeof(Animator));
+        soldier.GetComponent<Animator>().events.AddRange(new[]
+        {
+            new ClipEvent { state = "Walk", time = 0.3f, method = "FootP" },
+            new ClipEvent { state = "Dodge", time = 0f, method = "SSound" },
+            new ClipEvent { state = "Magic", time = 0.3f, method = "Magic" },
+            new ClipEvent { state = "Slide", time = 0f, method = "Slide" },
+            new ClipEvent { state = "Slide", time = 0.8f, method = "SDelay" },
+        });
+        FootSound feet = soldier.AddComponent<FootSound>();
+        feet.footSound = new AudioClip("Footstep");
+        feet.magicSound = new AudioClip("Magic");
+        feet.dodgeSound = new AudioClip("Dodge");
+        feet.blade = Engine.MakePrefab(Box("MagicBlade", Vector3.zero, Vector3.zero, Unit, true, "PMissile"));
+        feet.blade.AddComponent<BulletController>();
+        feet.firePoint = Make("MagicPoint", soldier.transform);
+        feet.firePoint.transform.localPosition = new Vector3(0, 1.2f, 0.8f);
+        feet.rooterObject = player;
+        feet.slideAnimObject = Make("SlideAnimation", soldier.transform, typeof(Animator));
         return player;
     }
 }

@@ -26,6 +26,7 @@ public static partial class Scenes
         Engine.scenes["Logo"] = Logo;
         Engine.scenes["Title"] = Title;
         Engine.scenes["Main"] = MainScene;
+        Engine.scenes["Options"] = OptionsScene;
         Engine.scenes["EndingA"] = Begin;
     }
 

@@ -27,7 +27,8 @@ public static class Show
     public static string Of(GameObject go)
     {
         var text = new StringBuilder();
-        text.AppendLine(string.Format("{0}: position {1}, tag {2}, {3}", go.name, go.transform.position, go.tag, go.activeInHierarchy ? "active" : "inactive"));
+        text.AppendLine(string.Format("{0}: position {1}, rotation {2}, tag {3}, {4}", go.name, go.transform.position,
+            go.transform.eulerAngles, go.tag, go.activeInHierarchy ? "active" : "inactive"));
         EnemyAI.EnemyHealth enemyHealth = go.GetComponent<EnemyAI.EnemyHealth>();
         if (enemyHealth != null) text.AppendLine("  health " + enemyHealth.health + (enemyHealth.dead ? ", dead" : ""));
         SimplePlayerHealth playerHealth = go.GetComponent<SimplePlayerHealth>();

@@ -103,6 +103,7 @@ public class FootSound : MonoBehaviour
     //スライディング効果処理
     public void Slide()
     {
+        slidingOK = true;
     }
 
     //魔法攻撃クールタイム

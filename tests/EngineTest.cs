@@ -29,4 +29,26 @@ public abstract class EngineTest : IDisposable
     protected static void Load(string scene) { Engine.LoadNow(scene); }
 
     protected static void Wait(float seconds) { Engine.Run(seconds); }
+
+    protected static void Confirm(float seconds)
+    {
+        Input.Press(KeyCode.Joystick1Button0);
+        Wait(seconds);
+    }
+
+    /// <summary>Loads Main, steps the start treasure up with the D-pad, confirms, and waits for the start.</summary>
+    protected static void StartMatch(int steps = 0)
+    {
+        Load("Main");
+        Wait(0.1f);
+        for (int i = 0; i < steps; i++)
+        {
+            Input.SetAxis("D_PAD", 1f);
+            Wait(0.1f);
+            Input.SetAxis("D_PAD", 0f);
+            Wait(0.8f);
+        }
+        Confirm(3.1f);
+        Engine.sounds.Clear();
+    }
 }

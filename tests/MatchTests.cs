@@ -11,27 +11,6 @@ public class MatchTests : EngineTest
 
     static bool Shown(string name) { return Find(name).activeInHierarchy; }
 
-    static void Confirm(float seconds)
-    {
-        Input.Press(KeyCode.Joystick1Button0);
-        Wait(seconds);
-    }
-
-    /// <summary>Loads Main, steps the start treasure with the D-pad, and confirms.</summary>
-    static void StartMatch(int steps = 0)
-    {
-        Load("Main");
-        Wait(0.1f);
-        for (int i = 0; i < steps; i++)
-        {
-            Input.SetAxis("D_PAD", 1f);
-            Wait(0.1f);
-            Input.SetAxis("D_PAD", 0f);
-            Wait(0.8f);
-        }
-        Confirm(3.1f);
-    }
-
     static void KillEnemies(int count)
     {
         foreach (EnemyHealth enemy in Object.FindObjectsOfType<EnemyHealth>().Where(e => e.name == "Enemy(Clone)" && !e.dead).Take(count))
