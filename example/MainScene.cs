@@ -9,6 +9,7 @@ using GameBuilders.FPSBuilder.Core.Inventory;
 using GameBuilders.FPSBuilder.Core.Managers;
 using GameBuilders.FPSBuilder.Core.Weapons;
 using TMPro;
+using UnityEngine.AI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -52,15 +53,57 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>An NPC of one team, as its prefab: tag, collider, health, and its aim point child.</summary>
+    /// <summary>
+    /// An NPC of one team, as its prefab: tag and layer, collider, agent, animator whose Shot state
+    /// fires, health, the state machine, the brain with its missile, and its aim point child.
+    /// </summary>
     static GameObject Npc(string name, string tag, Type health)
     {
+        bool enemy = tag == "Enemy";
         GameObject npc = Engine.MakePrefab(Box(name, Vector3.zero, new Vector3(0, 1, 0), new Vector3(1, 2, 1), false, tag));
-        npc.AddComponent(health);
-        Make(tag == "Enemy" ? "EnemyS" : "FriendS", npc.transform).tag = tag == "Enemy" ? "EnemyS" : "FriendS";
-        npc.transform.Find(tag == "Enemy" ? "EnemyS" : "FriendS").localPosition = new Vector3(0, 1.5f, 0);
+        npc.layer = LayerMask.NameToLayer(tag);
+        npc.AddComponent<NavMeshAgent>().stoppingDistance = 0.5f;
+        npc.AddComponent<Animator>().events.Add(new ClipEvent { state = "Shot", time = 0.1f, method = "Shot" });
+        npc.AddComponent<AudioSource>();
+        HealthManager life = (HealthManager)npc.AddComponent(health);
+        if (life is EnemyHealth enemyLife) enemyLife.health = 3f;
+        if (life is SimplePlayerHealth friendLife) friendLife.health = 3f;
+        Make(enemy ? "EnemyS" : "FriendS", npc.transform).tag = enemy ? "EnemyS" : "FriendS";
+        npc.transform.GetChild(0).localPosition = new Vector3(0, 1.5f, 0);
+
+        StateController controller = npc.AddComponent<StateController>();
+        controller.generalStats = ScriptableObject.CreateInstance<GeneralStats>();
+        controller.generalStats.targetMask = enemy ? Layers("Friend", "Player") : Layers("Enemy");
+        controller.generalStats.coverMask = Layers("Cover");
+        controller.generalStats.obstacleMask = Layers("Obstacle");
+        controller.classStats = ScriptableObject.CreateInstance<ClassStats>();
+        controller.viewRadius = 20f;
+        controller.viewAngle = 120f;
+        controller.perceptionRadius = 10f;
+        controller.bullets = 30;
+        State patrol = ScriptableObject.CreateInstance<State>();
+        State engaged = ScriptableObject.CreateInstance<State>();
+        State remain = ScriptableObject.CreateInstance<State>();
+        patrol.name = "Patrol";
+        engaged.name = "Engaged";
+        remain.name = "Remain";
+        LookDecision look = ScriptableObject.CreateInstance<LookDecision>();
+        patrol.actions = new EnemyAI.Action[] { ScriptableObject.CreateInstance<PatrolAction>() };
+        patrol.transitions = new[] { new Transition { decision = look, trueState = engaged, falseState = remain } };
+        engaged.transitions = new[] { new Transition { decision = look, trueState = remain, falseState = patrol } };
+        controller.currentState = patrol;
+        controller.remainState = remain;
+
+        FriendBrainNew brain = npc.AddComponent<FriendBrainNew>();
+        brain.firePoint = Make("FirePoint", npc.transform);
+        brain.firePoint.transform.localPosition = new Vector3(0, 1.2f, 0.7f);
+        brain.shotSound = new AudioClip(enemy ? "EnemyShot" : "FriendShot");
+        brain.enemyMissile = Engine.MakePrefab(Box("Missile", Vector3.zero, Vector3.zero, new Vector3(0.3f, 0.3f, 0.3f), true, enemy ? "Fire" : "FireB"));
+        brain.enemyMissile.AddComponent<BulletController>();
         return npc;
     }
+
+    static int Layers(params string[] names) { return names.Sum(n => 1 << LayerMask.NameToLayer(n)); }
 
     static void MainScene()
     {
@@ -122,6 +165,7 @@ public static partial class Scenes
         manager.friendMaster = Make("FriendMaster");
         Add<SpawnObject>("FriendSpawn", manager.friendMaster.transform).spawnObj = Npc("Friend", "Friend", typeof(SimplePlayerHealth));
         manager.golem = Golem();
+        Field();
         manager.player = Player(manager);
 
         GameCreator creator = Add<GameCreator>("GameCreator");
@@ -149,17 +193,76 @@ public static partial class Scenes
         };
     }
 
+    /// <summary>The golem with the bones EnemyA5 looks up, its sword boxes, effects and clip events.</summary>
     static GameObject Golem()
     {
-        GameObject golem = Box("Golem", new Vector3(0, 0, 15), new Vector3(0, 1.5f, 0), new Vector3(2, 3, 2), false, "Enemy");
-        golem.AddComponent<EnemyHealth>().health = 30f;
+        GameObject golem = Make("Golem", null, typeof(CharacterController), typeof(Rigidbody), typeof(NavMeshAgent),
+            typeof(Animator), typeof(AudioSource), typeof(EnemyHealth));
+        golem.tag = "Enemy";
+        golem.layer = LayerMask.NameToLayer("Enemy");
+        golem.transform.position = new Vector3(0, 0, 15);
+        golem.transform.rotation = Quaternion.Euler(0, 180, 0);
+        CharacterController body = golem.GetComponent<CharacterController>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.height = 3f;
+        golem.GetComponent<EnemyHealth>().health = 30f;
+        golem.GetComponent<Animator>().events.AddRange(new[]
+        {
+            new ClipEvent { state = "Fire", time = 0.2f, method = "BoxOn" },
+            new ClipEvent { state = "Fire", time = 0.45f, method = "BoxOff" },
+            new ClipEvent { state = "Combo", time = 0.3f, method = "BoxOn2" },
+            new ClipEvent { state = "Combo", time = 0.8f, method = "BoxOff2" },
+            new ClipEvent { state = "Fire", time = 0.2f, method = "SwordP" },
+        });
+        Transform chest = golem.transform;
+        foreach (string bone in new[] { "Root", "Hips", "Spine", "Chest" }) chest = Make(bone, chest).transform;
+        foreach (string side in new[] { "R", "L" })
+        {
+            Transform hand = chest;
+            foreach (string bone in new[] { "Scapula_", "Shoulder_", "Elbow_", "Hand_" }) hand = Make(bone + side, hand).transform;
+            hand.localPosition = new Vector3(side == "R" ? 0.8f : -0.8f, 1.2f, 0.8f);
+            Box("Cube", hand.position, Vector3.zero, new Vector3(0.4f, 0.4f, 1.5f), true, "Sword", hand);
+            Make("Sword", hand);
+        }
+        EnemyA5 a5 = golem.AddComponent<EnemyA5>();
+        a5.bladeEffect = Engine.MakePrefab(Make("BladeEffect"));
+        a5.crackEffect = Engine.MakePrefab(Make("CrackEffect"));
+        a5.stopEffect = Make("StopEffect", golem.transform);
+        a5.stopEffect.SetActive(false);
+        a5.effectPoint = Make("EffectPoint", golem.transform);
+        a5.swordMesh = Make("SwordMesh", golem.transform);
+        a5.swordSwingSound = new AudioClip("GolemSwing");
+        a5.blockSound = new AudioClip("GolemBlock");
+        a5.stopSound = new AudioClip("GolemStop");
+        a5.footSound = new AudioClip("GolemStep");
         return golem;
+    }
+
+    /// <summary>The patrol points, the decoy the enemies may aim at, cover, and a flame thrower's particles.</summary>
+    static void Field()
+    {
+        Vector3[] points = { new Vector3(-10, 0, 10), new Vector3(10, 0, 10), new Vector3(0, 0, 20), new Vector3(-10, 0, -10), new Vector3(10, 0, -10), new Vector3(0, 0, -20) };
+        for (int i = 0; i < points.Length; i++)
+        {
+            GameObject point = Make("Dummy" + (i % 3 + 1));
+            point.tag = point.name;
+            point.transform.position = points[i];
+        }
+        GameObject decoy = Make("Decoy", null, typeof(SimplePlayerHealth));
+        decoy.transform.position = new Vector3(0, 0, -5);
+        Make("PDummy", decoy.transform).tag = "PDummy";
+        GameObject wall = Box("Wall", new Vector3(25, 0, 0), new Vector3(0, 1, 0), new Vector3(1, 2, 4), false);
+        wall.layer = LayerMask.NameToLayer("Cover");
+        Make("Flame").tag = "PFlame";
+        Box("Mine", new Vector3(-25, 0, 10), new Vector3(0, 0.25f, 0), new Vector3(1, 0.5f, 1), true, "Mine");
+        Box("TimeSword", new Vector3(-25, 0, 14), new Vector3(0, 1, 0), new Vector3(1, 2, 1), true, "TSword");
     }
 
     /// <summary>The player: tag Player, a trigger collider, health, PlayerShot, and a camera holding the gun.</summary>
     static GameObject Player(GameManager manager)
     {
         GameObject player = Box("Player", Vector3.zero, new Vector3(0, 1, 0), new Vector3(1, 2, 1), true, "Player");
+        player.layer = LayerMask.NameToLayer("Player");
         player.AddComponent<AudioSource>();
         player.AddComponent<SimplePlayerHealth>();
         PlayerShot shot = player.AddComponent<PlayerShot>();

@@ -23,6 +23,8 @@ public static partial class Scenes
         input = ScriptableObject.CreateInstance<InputActionAsset>();
         AddMap("Movement", "Mouse", "Sprinting");
         AddMap("Weapons", "Fire", "Tactical Equipment", "Slide");
+        string[] layers = { "Enemy", "Friend", "Player", "Cover", "Obstacle" };
+        layers.CopyTo(LayerMask.layerNames, 8);
         Engine.scenes["Logo"] = Logo;
         Engine.scenes["Title"] = Title;
         Engine.scenes["Main"] = MainScene;

@@ -2,7 +2,9 @@
 // the host's scene builders, a fixed random seed, and the log kept off the test output.
 using System;
 using System.IO;
+using EnemyAI;
 using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +31,14 @@ public abstract class EngineTest : IDisposable
     protected static void Load(string scene) { Engine.LoadNow(scene); }
 
     protected static void Wait(float seconds) { Engine.Run(seconds); }
+
+    /// <summary>Keeps the NPC where it is: brain and state machine off, agent stopped.</summary>
+    protected static void Hold(GameObject npc)
+    {
+        npc.GetComponent<FriendBrainNew>().enabled = false;
+        npc.GetComponent<StateController>().enabled = false;
+        npc.GetComponent<NavMeshAgent>().isStopped = true;
+    }
 
     protected static void Confirm(float seconds)
     {

@@ -56,11 +56,12 @@ public class MatchTests : EngineTest
     {
         StartMatch(1);
         GameObject enemy = Find("Enemy(Clone)");
+        Hold(enemy);
         enemy.transform.position = new Vector3(0, 0, 6);
         Commands.Run("action Weapons/Fire 1");
-        Wait(0.5f);
-        Assert.Equal(6f, enemy.GetComponent<EnemyHealth>().health);
-        Wait(1f);
+        Wait(0.2f);
+        Assert.Equal(1f, enemy.GetComponent<EnemyHealth>().health);
+        Wait(0.3f);
         Assert.True(enemy.GetComponent<EnemyHealth>().dead);
         Assert.Equal("3", Count("EnemyTreasure"));
         Assert.Equal("5", Count("PlayerTreasure"));
@@ -126,6 +127,7 @@ public class MatchTests : EngineTest
     {
         for (int i = 0; i < 9; i++) PlayerPrefs.SetInt("Icon_" + i, 1);
         StartMatch();
+        UnityEngine.Random.InitState(1);
         KillEnemies(3);
         Assert.Equal(1, PlayerPrefs.GetInt("Icon_9"));
         Wait(5.1f);

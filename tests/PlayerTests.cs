@@ -76,11 +76,11 @@ public class PlayerTests : EngineTest
         Animator soldier = Get<Animator>("Soldier");
         soldier.SetTrigger("Walk");
         Wait(0.4f);
-        Assert.Equal(new[] { "Footstep" }, Engine.sounds);
+        Assert.Single(Engine.sounds, "Footstep");
         Find("Soldier").name = "Other";
         Get<Animator>("Other").SetTrigger("Walk");
         Wait(0.4f);
-        Assert.Single(Engine.sounds);
+        Assert.Single(Engine.sounds, "Footstep");
 
         soldier.SetTrigger("Magic");
         Wait(0.4f);

@@ -437,7 +437,7 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
             // compares vector3 position to all other position to see if it matches or is close
             foreach (KeyValuePair<int, Vector3> pair in coverSpot)
             {
-                if(pair.Key != gameObject.GetHashCode())
+                if(pair.Key != this.GetHashCode())
                 {
                     // Within margin counts as near, equality included. Unclaimed entries sit at
                     // infinity and never match.

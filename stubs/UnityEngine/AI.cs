@@ -59,8 +59,9 @@ namespace UnityEngine.AI
             Vector3 offset = target - transform.position;
             offset.y = 0f;
             float distance = offset.magnitude;
-            if (distance <= Math.Max(stoppingDistance, 0.01f)) return;
-            float step = Math.Min(speed * deltaTime, distance - stoppingDistance);
+            if (distance <= Math.Max(stoppingDistance - 0.04f, 0.01f)) return;
+            // Braking ends a little inside the stopping distance, as the engine's agents do.
+            float step = Math.Min(speed * deltaTime, distance - stoppingDistance + 0.05f);
             transform.position += offset.normalized * step;
             transform.rotation = Quaternion.LookRotation(offset);
         }

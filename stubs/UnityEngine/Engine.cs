@@ -34,11 +34,7 @@ namespace UnityEngine
         /// <summary>Clears the scene, time, input, sounds and statics of the stand-in.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList())
-            {
-                go.destroyed = true;
-                go.components.ForEach(c => c.destroyed = true);
-            }
+            foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); sounds.Clear();
             pendingScene = null; sceneName = null;
             Time.time = 0f; Time.frame = 0; Time.deltaTime = FrameTime;
