@@ -165,7 +165,7 @@ namespace UnityEngine
                     else
                     {
                         if (mb.awoken && mb.enabled) Call(mb, "OnDisable", null);
-                        StopCoroutines(mb, null);
+                        StopCoroutines(mb);
                     }
                 }
             }
@@ -269,14 +269,14 @@ namespace UnityEngine
 
         // ---- coroutines and Invoke ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = owner, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner };
             co.routines.Push(routine);
             coroutines.Add(co);
             Resume(co);
@@ -327,18 +327,15 @@ namespace UnityEngine
             co.done = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == owner && (methodName == null || c.methodName == methodName)))
-                co.done = true;
+            foreach (Coroutine co in coroutines.Where(c => c.owner == owner)) co.done = true;
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float time)
         {
             invokes.Add((owner, method, Time.time + time));
         }
-
-        internal static void CancelInvoke(MonoBehaviour owner) { invokes.RemoveAll(i => i.owner == owner); }
 
         // ---- Destroy ----
 

@@ -114,17 +114,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>()
-        {
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
 
         public void SendMessage(string methodName, object value = null) { Engine.SendMessage(this, methodName, value); }
 
@@ -165,8 +154,6 @@ namespace UnityEngine
         public bool CompareTag(string otherTag) { return gameObject.CompareTag(otherTag); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -189,7 +176,6 @@ namespace UnityEngine
     public class Coroutine
     {
         internal MonoBehaviour owner;
-        internal string methodName;
         internal Stack<IEnumerator> routines = new Stack<IEnumerator>();
         internal object waitingOn;
         internal float resumeTime;
@@ -200,19 +186,17 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName)
         {
             IEnumerator routine = (IEnumerator)Engine.Call(this, methodName, null, true);
-            return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
+            return routine == null ? null : Engine.StartCoroutine(this, routine);
         }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvoke(this); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentValue;
@@ -276,8 +260,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class RectTransform : Transform

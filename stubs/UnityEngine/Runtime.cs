@@ -161,7 +161,6 @@ namespace UnityEngine
         internal string state;
         public float normalizedTime;
         public int fullPathHash { get { return state.GetHashCode(); } }
-        public bool IsName(string name) { return state == name; }
         public bool IsTag(string tag) { return state == tag; }
     }
 
@@ -183,7 +182,6 @@ namespace UnityEngine
         float stateTime;
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
         public void SetTrigger(string name) { Play(name); }
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
         void Play(string stateName)
