@@ -52,13 +52,14 @@ public class NpcTests : EngineTest
         Wait(0.02f);
         Assert.Equal("PDummy", enemy.GetComponent<StateController>().aimTarget.tag);
         GameObject near = Spawn("FriendSpawn", 0, 4);
-        Spawn("FriendSpawn", 0, -10);
-        GameObject other = Spawn("EnemySpawn", 0, -3);
+        Spawn("FriendSpawn", 0, -30);
+        GameObject other = Spawn("EnemySpawn", 0, 2);
+        GameObject[] enemies = Enumerable.Range(0, 6).Select(i => Spawn("EnemySpawn", i - 3, 8)).ToArray();
         Wait(0.02f);
         Assert.Equal(other.transform.Find("EnemyS"), near.GetComponent<StateController>().aimTarget);
-        Assert.Equal(near.transform.Find("FriendS"), other.GetComponent<StateController>().aimTarget);
-        Wait(10f);
-        Assert.Equal(near.transform.Find("FriendS"), enemy.GetComponent<StateController>().aimTarget);
+        Transform[] aims = enemies.Select(e => e.GetComponent<StateController>().aimTarget).ToArray();
+        Assert.All(aims, aim => Assert.True(aim == near.transform.Find("FriendS") || aim.CompareTag("PDummy")));
+        Assert.Contains(near.transform.Find("FriendS"), aims);
     }
 
     [Fact]
