@@ -33,6 +33,7 @@ public static class Show
         if (enemyHealth != null) text.AppendLine("  health " + enemyHealth.health + (enemyHealth.dead ? ", dead" : ""));
         SimplePlayerHealth playerHealth = go.GetComponent<SimplePlayerHealth>();
         if (playerHealth != null) text.AppendLine("  health " + playerHealth.health + (playerHealth.dead ? ", dead" : ""));
+        if (go.GetComponent<SpawnObject>() != null) text.AppendLine("  children " + go.transform.childCount);
         Animator animator = go.GetComponent<Animator>();
         if (animator != null) text.AppendLine("  animator state " + animator.state);
         EnemyAI.StateController controller = go.GetComponent<EnemyAI.StateController>();
