@@ -118,14 +118,17 @@ namespace UnityEngine
             Call(mb, "Awake", null);
         }
 
+        /// <summary>What an active object's script gets: Awake once, then OnEnable while enabled.</summary>
+        static void Wake(MonoBehaviour mb)
+        {
+            Awake(mb);
+            if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
+        }
+
         internal static void ComponentAdded(Component component)
         {
             if (loading || !component.gameObject.inScene || !component.gameObject.activeInHierarchy) return;
-            if (component is MonoBehaviour mb)
-            {
-                Awake(mb);
-                if (mb.enabled) Call(mb, "OnEnable", null);
-            }
+            if (component is MonoBehaviour mb) Wake(mb);
         }
 
         internal static void EnabledChanged(Behaviour behaviour)
@@ -133,8 +136,7 @@ namespace UnityEngine
             if (loading || !(behaviour is MonoBehaviour mb) || !mb.gameObject.inScene || !mb.gameObject.activeInHierarchy) return;
             if (mb.enabled)
             {
-                Awake(mb);
-                Call(mb, "OnEnable", null);
+                Wake(mb);
             }
             else if (mb.awoken)
             {
@@ -159,8 +161,7 @@ namespace UnityEngine
                 {
                     if (active)
                     {
-                        Awake(mb);
-                        if (mb.enabled) Call(mb, "OnEnable", null);
+                        Wake(mb);
                     }
                     else
                     {
@@ -196,11 +197,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToList())
             {
                 if (!go.activeInHierarchy) continue;
-                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-                {
-                    Awake(mb);
-                    if (mb.enabled && go.activeInHierarchy) Call(mb, "OnEnable", null);
-                }
+                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
             }
         }
 

@@ -90,7 +90,7 @@ namespace UnityEngine
             isGrounded = false;
             if (motion.y > 0f) return;
             Vector3 c = Center;
-            foreach (Collider ground in Physics.Solid(~0))
+            foreach (Collider ground in Physics.All(~0, QueryTriggerInteraction.Ignore))
             {
                 if (ground == this || ground.transform.IsChildOf(transform)) continue;
                 Vector3 min = ground.Min, max = ground.Max;
@@ -109,13 +109,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         internal static readonly HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>();
 
-        internal static IEnumerable<Collider> Solid(int layerMask)
-        {
-            return Engine.ActiveObjects().SelectMany(go => go.components).OfType<Collider>()
-                .Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && !c.isTrigger);
-        }
-
-        static IEnumerable<Collider> All(int layerMask, QueryTriggerInteraction triggers)
+        internal static IEnumerable<Collider> All(int layerMask, QueryTriggerInteraction triggers)
         {
             return Engine.ActiveObjects().SelectMany(go => go.components).OfType<Collider>()
                 .Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0
