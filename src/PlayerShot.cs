@@ -193,6 +193,7 @@ public class PlayerShot : MonoBehaviour
                 damageOnce = true;
                 bloodEffect.enabled = true;
                 SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
+                health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
            
                 Invoke("DamageDelay", 0.3f);
                 return;
@@ -203,6 +204,7 @@ public class PlayerShot : MonoBehaviour
                 damageOnce = true;
                 bloodEffect.enabled = true;
                 SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
+                health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
                 
                 Invoke("DamageDelay", 0.3f);
                 return;
@@ -212,6 +214,7 @@ public class PlayerShot : MonoBehaviour
                 damageOnce = true;
                 bloodEffect.enabled = true;
                 SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
+                health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
                 
                 Invoke("DamageDelay", 0.3f);
                 return;
@@ -221,6 +224,7 @@ public class PlayerShot : MonoBehaviour
                 damageOnce = true;
                 bloodEffect.enabled = true;
                 SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
+                health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
                 
                 Invoke("DamageDelay", 0.3f);
                 return;
@@ -230,6 +234,7 @@ public class PlayerShot : MonoBehaviour
                 damageOnce = true;
                 bloodEffect.enabled = true;
                 SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
+                health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
               
                 Invoke("DamageDelay", 0.3f);
                 return;

@@ -1,6 +1,7 @@
 // Stand-ins for the asset packages the scripts use: FPS Builder (GameBuilders.FPSBuilder: the
 // gameplay manager that hands out action maps, the Gun that raises OnRaycastHit for a hit of its
-// forward ray while its fire action is pressed, the weapon manager's ammo count), the two
+// forward ray while its fire action is pressed, spending a round of the weapon manager's ammo
+// a shot and firing none at 0, the weapon manager's ammo count), the two
 // camera filter components, Tiny's Trail, Brivivik's GameMenuController, and the namespaces
 // UnityStandardAssets.CinematicEffects and UnityEngine.UIElements that scripts import but do not
 // use. Only the members the scripts call.
@@ -84,8 +85,10 @@ namespace GameBuilders.FPSBuilder.Core.Weapons
         void Update()
         {
             InputAction fire = Singleton<Managers.GameplayManager>.Instance.GetActionMap("Weapons").FindAction("Fire");
-            if (fire.ReadValue<float>() < 0.5f || Time.time < nextShot) return;
+            Inventory.WeaponManager weapons = FindObjectOfType<Inventory.WeaponManager>();
+            if (fire.ReadValue<float>() < 0.5f || Time.time < nextShot || weapons.ammo <= 0) return;
             nextShot = Time.time + fireInterval;
+            weapons.ammo--;
             if (Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, range)) OnRaycastHit?.Invoke(hit);
         }
     }

@@ -14,7 +14,10 @@ public class PlayerTests : EngineTest
     {
         StartMatch();
         WeaponManager weapons = Get<WeaponManager>("WeaponManager");
-        weapons.ammo = 2;
+        Commands.Run("action Weapons/Fire 1");
+        Wait(0.5f);
+        Commands.Run("action Weapons/Fire 0");
+        Assert.True(weapons.ammo < 30, "ammo " + weapons.ammo);
         Commands.Run("move Player 8 0 0");
         Wait(0.1f);
         Assert.Equal(30, weapons.ammo);
@@ -37,20 +40,34 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void HazardShowsTheBloodEffectUntilItClears()
+    public void HazardHitsCostOneHealthPerLockoutAndCanKill()
     {
+        PlayerPrefs.SetFloat("HPMax", 2f);
         StartMatch();
+        GameObject player = Find("Player");
+        SimplePlayerHealth health = player.GetComponent<SimplePlayerHealth>();
         Assert.False(Blood());
         Commands.Run("move Player -8 0 -12");
         Wait(0.1f);
         Assert.True(Blood());
-        Wait(0.3f);
+        Assert.Equal(1f, health.health);
+        Commands.Run("move Player -8 0 -8");
+        Wait(0.1f);
+        Assert.Equal(1f, health.health);
+        Wait(0.2f);
         Assert.False(Blood());
-        Find("Player").GetComponent<PlayerShot>().BloodHit();
+        player.GetComponent<PlayerShot>().BloodHit();
         Wait(0.5f);
         Assert.True(Blood());
         Wait(0.2f);
         Assert.False(Blood());
+
+        Commands.Run("move Player -8 0 -4");
+        Wait(0.1f);
+        Assert.True(Find("DeadText").activeInHierarchy);
+        Assert.Contains(player.transform.position - new Vector3(0, 0.7f, 0),
+            Engine.SceneObjects().Where(g => g.tag == "ESpawn").Select(g => g.transform.position));
+        Assert.Equal(2f, health.health);
     }
 
     [Fact]
