@@ -286,7 +286,11 @@ public class EnemyA5 : MonoBehaviour
             rb.isKinematic = true; // Kinematicを有効にする
 
             positionY = transform.position.y;
-            navMeshAgent.enabled = true;
+            // While a TSword freeze holds stop, the agent stays off.
+            if (stop == false)
+            {
+                navMeshAgent.enabled = true;
+            }
         }
 
         // 位置を固定
@@ -463,6 +467,14 @@ public class EnemyA5 : MonoBehaviour
 
     protected virtual void FixedUpdate()
     {
+        // The golem's own health tells whether it is dead. A dead golem only plays its death, as
+        // FriendBrainNew's NPCs do, so it neither chases nor starts another attack.
+        killOnce = eneHealth1.KillOnce();
+        if (killOnce == true)
+        {
+            anim.SetTrigger("Death");
+            return;
+        }
         if(enemyTarget != null)
         {
             // fallTime grows by the fixed-step delta whenever a target is held. After 6 s the

@@ -49,6 +49,20 @@ public class GolemTests : EngineTest
     }
 
     [Fact]
+    public void KilledGolemPlaysDeathAndAttacksNoMore()
+    {
+        Friend(0, 5);
+        Confirm(3.1f);
+        Wait(1f);
+        golem.GetComponent<EnemyHealth>().TakeDamage(Vector3.zero, Vector3.zero, 100f, null, null);
+        for (int i = 0; i < 10; i++)
+        {
+            Wait(0.25f);
+            Assert.Equal("Death", golem.GetComponent<Animator>().state);
+        }
+    }
+
+    [Fact]
     public void MagicHurtsTheGolemUnlessItGuards()
     {
         golem.SetActive(true);
@@ -67,6 +81,7 @@ public class GolemTests : EngineTest
     [Fact]
     public void TimeSwordFreezesTheGolemForFiveSeconds()
     {
+        Friend(0, -5);
         golem.SetActive(true);
         Wait(0.1f);
         Commands.Run("move TimeSword " + golem.transform.position.x + " 0 " + golem.transform.position.z);
@@ -75,10 +90,14 @@ public class GolemTests : EngineTest
         Assert.True(Find("StopEffect").activeSelf);
         Assert.Contains("GolemStop", Engine.sounds);
         Assert.DoesNotContain(Engine.SceneObjects(), g => g.name == "TimeSword");
+        Vector3 frozen = golem.transform.position;
         Wait(4.8f);
         Assert.False(golem.GetComponent<Animator>().enabled);
+        Assert.Equal(frozen, golem.transform.position);
         Wait(0.2f);
         Assert.True(golem.GetComponent<Animator>().enabled);
         Assert.False(Find("StopEffect").activeSelf);
+        Wait(0.5f);
+        Assert.NotEqual(frozen, golem.transform.position);
     }
 }
