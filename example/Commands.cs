@@ -35,9 +35,12 @@ public static class Commands
                 case "press": Input.Press(Enum.Parse<KeyCode>(words[1])); return "";
                 case "axis": Input.SetAxis(words[1], Number(words[2])); return "";
                 case "action":
-                    string[] path = words[1].Split('/');
-                    Scenes.input.FindActionMap(path[0]).FindAction(path[1]).value =
-                        new Vector2(Number(words[2]), words.Length > 3 ? Number(words[3]) : 0f);
+                    // The one or two numbers end the line, so that an action's name may hold a space.
+                    int numbers = words.Length > 3 && float.TryParse(words[^2], NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? 2 : 1;
+                    string name = string.Join(" ", words[1..^numbers]);
+                    string[] path = name.Split('/');
+                    (Scenes.input.FindActionMap(path[0])?.FindAction(path[^1]) ?? throw new ArgumentException("no action " + name)).value =
+                        new Vector2(Number(words[^numbers]), numbers > 1 ? Number(words[^1]) : 0f);
                     return "";
                 case "click": Find(words[1]).GetComponent<Button>().onClick.Invoke(); return "";
                 case "select": EventSystem.current.SetSelectedGameObject(Find(words[1])); return "";
