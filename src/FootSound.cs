@@ -4,8 +4,9 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 
 /// <summary>
-/// Animation-event receiver for the player rig: footsteps, dodge sound, slide push and the magic
-/// blade all run from clips rather than input polling.
+/// Animation-event receiver for the player rig: Update starts the Magic and Slide clips from the
+/// player's input, and footsteps, dodge sound, slide push and the magic blade run from the clips'
+/// events.
 /// </summary>
 public class FootSound : MonoBehaviour
 {
@@ -67,6 +68,23 @@ public class FootSound : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        //ダッシュ中かどうか
+        isRun = runningAction.ReadValue<float>() >= 0.5f;
+
+        //魔法攻撃（クールタイム中は出ない）
+        if (magicAction.ReadValue<float>() >= 0.5f && magicOK == false)
+        {
+            anim.SetTrigger("Magic");
+            magicOK = true;
+            Invoke("MDelay", 1.2f);
+        }
+
+        //ダッシュ中にスライディング
+        if (slideAction.WasPressedThisFrame() && isRun && slidingOK == false)
+        {
+            anim.SetTrigger("Slide");
+            anim2.SetTrigger("Slide");
+        }
     }
 
     void DodgeD()

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input System package (UnityEngine.InputSystem): an asset of action maps,
-// whose actions hold values that the host sets. Only the members the scripts call.
+// whose actions hold values that the host sets and tell the frame a press is first seen. Only
+// the members the scripts call.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,8 +23,19 @@ namespace UnityEngine.InputSystem
     public class InputAction
     {
         public string name;
-        /// <summary>The control's value, as the host sets it.</summary>
-        public Vector2 value;
+        Vector2 held;
+        long pressedFrame = -1;
+
+        /// <summary>The control's value, as the host sets it; a press is seen in the next frame.</summary>
+        public Vector2 value
+        {
+            get { return held; }
+            set
+            {
+                if (held.x < 0.5f && value.x >= 0.5f) pressedFrame = Time.frame + 1;
+                held = value;
+            }
+        }
         public bool enabled { get; private set; }
         public void Enable() { enabled = true; }
         public void Disable() { enabled = false; }
@@ -34,6 +46,9 @@ namespace UnityEngine.InputSystem
             Vector2 read = enabled ? value : Vector2.zero;
             return typeof(T) == typeof(float) ? (T)(object)read.x : (T)(object)read;
         }
+
+        /// <summary>Whether the control went down in this frame, while enabled.</summary>
+        public bool WasPressedThisFrame() { return enabled && pressedFrame == Time.frame; }
 
         public struct CallbackContext
         {

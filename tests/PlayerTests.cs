@@ -87,7 +87,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void FootstepsMagicAndSlideRunFromTheClipEvents()
+    public void FootstepsRunFromTheClipAndMagicAndSlideFromTheInput()
     {
         StartMatch();
         Animator soldier = Get<Animator>("Soldier");
@@ -99,17 +99,28 @@ public class PlayerTests : EngineTest
         Wait(0.4f);
         Assert.Single(Engine.sounds, "Footstep");
 
-        soldier.SetTrigger("Magic");
-        Wait(0.4f);
+        Commands.Run("action Weapons/Tactical Equipment 1");
+        Wait(0.1f);
+        Commands.Run("action Weapons/Tactical Equipment 0");
+        Wait(0.3f);
         Assert.True(Exists("MagicBlade(Clone)"));
-        Assert.Contains("Magic", Engine.sounds);
-        Wait(1.2f);
+        Assert.Single(Engine.sounds, "Magic");
+        Commands.Run("action Weapons/Tactical Equipment 1");
+        Wait(0.6f);
+        Commands.Run("action Weapons/Tactical Equipment 0");
+        Assert.Single(Engine.sounds, "Magic");
+        Wait(0.6f);
         Assert.False(Exists("MagicBlade(Clone)"));
 
         soldier.SetTrigger("Dodge");
         Wait(0.1f);
         Assert.Contains("Dodge", Engine.sounds);
-        soldier.SetTrigger("Slide");
+        Commands.Run("action Weapons/Slide 1");
+        Wait(1f);
+        Assert.Equal(0f, Find("Player").transform.position.z);
+        Commands.Run("action Weapons/Slide 0");
+        Commands.Run("action Movement/Sprinting 1");
+        Commands.Run("action Weapons/Slide 1");
         Wait(1.2f);
         Assert.Equal(2.4f, Find("Player").transform.position.z, 1);
     }
