@@ -579,8 +579,13 @@ public class EnemyA5 : MonoBehaviour
         {
             anim.SetBool("Walk", true);
 
+            // An agent switched off (a TSword freeze, or before the first grounded frame) takes no
+            // orders.
+            if (navMeshAgent.isOnNavMesh)
+            {
                 navMeshAgent.isStopped = false;
                 navMeshAgent.SetDestination(enemyTarget.position);
+            }
         }
         else 
         {
@@ -702,14 +707,16 @@ public class EnemyA5 : MonoBehaviour
         if (rnd == 0) 
         {
             anim.SetTrigger("Combo");
-            // This waits for the base-layer state to finish once. If the Combo state has not
-            // started yet, the previous state's normalizedTime may already be 1 or more, and the
-            // wait ends at once.
+            // The trigger takes effect on a later frame, and a looping state such as idle may
+            // already be past its first cycle. So this first waits for a state in its first cycle
+            // (the combo, once it has started), then for the base-layer state to finish once.
+            yield return new WaitUntil(() => anim.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f);
             yield return new WaitUntil(() => anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1.0f);
         }
         else if(rnd == 1)
         {
             anim.SetTrigger("Combo2");
+            yield return new WaitUntil(() => anim.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f);
             yield return new WaitUntil(() => anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1.0f);
         }
         else{
@@ -1189,8 +1196,9 @@ public class EnemyA5 : MonoBehaviour
                         playerDistance = Vector3.Distance(actor.transform.position, transform.position);
                     }
                     // A nearDis of 0 means no candidate yet. A candidate at exactly distance 0
-                    // keeps that slot open, so the next one replaces it.
-                    if (nearDis == 0 || nearDis > tmpDis)
+                    // keeps that slot open, so the next one replaces it. This object, which may
+                    // carry the searched tag, is never a candidate.
+                    if ((nearDis == 0 || nearDis > tmpDis) && enemy != gameObject)
                     {
                         nearDis = tmpDis;
 
@@ -1224,7 +1232,7 @@ public class EnemyA5 : MonoBehaviour
                 {
                     playerDistance = Vector3.Distance(actor.transform.position, transform.position);
                 }
-                if (nearDis == 0 || nearDis > tmpDis)
+                if ((nearDis == 0 || nearDis > tmpDis) && enemy != gameObject)
                 {
                     nearDis = tmpDis;
 
@@ -1401,7 +1409,7 @@ public class EnemyA5 : MonoBehaviour
                 // Otherwise 50 % of rolls try a combo, 20 % raise the guard and 30 % do nothing.
                 if(random < 50)
                 {
-                    AttackCombo();
+                    StartCoroutine(AttackCombo());
                 }
                 else if(random < 70)
                 {

@@ -49,6 +49,24 @@ public class GolemTests : EngineTest
     }
 
     [Fact]
+    public void GolemAloneDoesNotAttackItselfAndUpdateAttackStartsACombo()
+    {
+        golem.SetActive(true);
+        for (int i = 0; i < 10; i++)
+        {
+            Wait(0.2f);
+            Assert.Equal("Idle", golem.GetComponent<Animator>().state);
+        }
+        Friend(golem.transform.position.x, golem.transform.position.z - 3.5f);
+        Wait(0.1f);
+        Assert.Equal("Idle", golem.GetComponent<Animator>().state);
+        // Seed 1: the roll is 24, below the 50 that tries a combo.
+        UnityEngine.Random.InitState(1);
+        golem.GetComponent<EnemyA5>().UpdateAttack();
+        Assert.Contains(golem.GetComponent<Animator>().state, new[] { "Combo", "Combo2", "Fire" });
+    }
+
+    [Fact]
     public void KilledGolemPlaysDeathAndAttacksNoMore()
     {
         Friend(0, 5);
