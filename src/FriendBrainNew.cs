@@ -138,6 +138,7 @@ public class FriendBrainNew : MonoBehaviour
             {
                 //Enemyタグを検索し，その中で最も近いエネミーをプレイヤーの座標に設定
                 StartCoroutine("Enemies");
+                playerSearchTimer = 0f;
             }
         }
 

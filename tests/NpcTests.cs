@@ -102,6 +102,38 @@ public class NpcTests : EngineTest
         Engine.sounds.Clear();
         Wait(1.3f);
         Assert.Empty(Engine.sounds);
+
+        // Past the 3 s that a search holds its target, the brain still fires.
+        enemy.transform.position = new Vector3(0, 0, -10);
+        Wait(1.1f);
+        Assert.Contains("FriendShot", Engine.sounds);
+    }
+
+    [Fact]
+    public void TargetCloserThanThePatrolPointsKeepsTheThirdPointAndIsFoundAgainAfterTheTimeout()
+    {
+        GameObject friend = Spawn("FriendSpawn", 0, -12);
+        GameObject enemy = Spawn("EnemySpawn", 0, -14);
+        enemy.transform.parent = new GameObject("Master").transform;
+        friend.GetComponent<FriendBrainNew>().enabled = false;
+        StateController controller = friend.GetComponent<StateController>();
+        Wait(0.02f);
+        Hold(enemy);
+        Wait(0.1f);
+        Assert.Equal(3, controller.patrolWayPoints.Count);
+        Assert.Equal(enemy.transform.Find("EnemyS"), controller.aimTarget);
+        enemy.transform.position = new Vector3(30, 0, 30);
+        Wait(10.1f);
+        Assert.Equal(enemy.transform.Find("EnemyS"), controller.aimTarget);
+
+        // An alert is taken while the aim target's NPC, here under a master as spawned ones are,
+        // lives, and with no aim target.
+        controller.AlertCallback(new Vector3(2, 0, 2));
+        Assert.True(controller.variables.hearAlert);
+        controller.aimTarget = null;
+        controller.AlertCallback(new Vector3(3, 0, 3));
+        Assert.True(controller.variables.hearAlert);
+        Assert.Equal(new Vector3(3, 0, 3), controller.personalTarget);
     }
 
     [Fact]

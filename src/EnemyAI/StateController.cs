@@ -318,6 +318,8 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
             }
         } // Update
         IEnumerator EnemyGet(){
+            // Each search starts afresh; nearDis3 is shared with the other searches.
+            nearDis3 = 0;
             GameObject[] objs = GameObject.FindGameObjectsWithTag("FriendS");
             if (objs.Length != 0){
             foreach (GameObject targetObj in GameObject.FindGameObjectsWithTag("FriendS")){//targetタグのついたオブジェクトを探し、配列に格納
@@ -342,6 +344,7 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
             aimTarget= null;
         }
         IEnumerator EnemyGet2(){
+            nearDis3 = 0;
             if (GameObject.FindGameObjectsWithTag("EnemyS").Length  != 0){
             foreach (GameObject targetObj in GameObject.FindGameObjectsWithTag("EnemyS")){//targetタグのついたオブジェクトを探し、配列に格納
             tmpDis3 = Vector3.Distance(targetObj.transform.position, transform.position); //距離を算出
@@ -381,6 +384,7 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
             yield return new WaitForSeconds(0.05f);
         }
         IEnumerator WayPoint3(){
+            nearDis3 = 0;
             if (GameObject.FindGameObjectsWithTag("Dummy3").Length  != 0){
             foreach (GameObject targetObj in GameObject.FindGameObjectsWithTag("Dummy3")){//targetタグのついたオブジェクトを探し、配列に格納
             tmpDis3 = Vector3.Distance(targetObj.transform.position, transform.position); //距離を算出
@@ -423,8 +427,10 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
 
         public void AlertCallback (Vector3 target)
         {
-            // An alert is taken only while the current aim target's root is alive.
-            if (!aimTarget.root.GetComponent<HealthManager>().dead)
+            // An alert is taken unless the owner of the current aim target (its parent, as for
+            // the decisions; a spawned NPC's root is its spawner's master) is dead; with no aim
+            // target it is taken too.
+            if (aimTarget == null || !aimTarget.parent.GetComponent<HealthManager>().dead)
             {
                 variables.hearAlert = true;
                 personalTarget = target;
