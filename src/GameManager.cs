@@ -207,7 +207,7 @@ public class GameManager : MonoBehaviour
                 buttonOnce = true;
                 audioSource.PlayOneShot(buttonSound);
                 // The match starts 3 s after confirm. buttonOnce clears after 0.6 s, so presses in
-                // that window can schedule GameBegin again.
+                // that window can schedule GameBegin again; only the first GameBegin starts it.
                 Invoke("GameBegin", 3f);
                 Invoke("ButtonDelay", 0.6f);
             }
@@ -410,6 +410,8 @@ public class GameManager : MonoBehaviour
         if (!inEnd)
         {
             inEnd = true;
+            // A dark phase still running would bring the battle music and light back later.
+            StopAllCoroutines();
             enemyMaster.SetActive(false);
             golem.SetActive(false);
             bgm1.SetActive(false);
@@ -483,6 +485,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void GameBegin()
     {
+        if (gameStart) return;
         StartSession(); // ← アイコン取得のセッション開始
         enemyTreasureNumber = startTreasureNumber;
         playerTreasureNumber = startTreasureNumber;

@@ -38,7 +38,8 @@ public class MatchTests : EngineTest
     {
         Load("Main");
         Wait(0.1f);
-        Confirm(2.9f);
+        Confirm(1f);
+        Confirm(1.9f);
         Assert.True(Shown("StartPanel"));
         Assert.False(Shown("Player"));
         Wait(0.2f);
@@ -49,6 +50,12 @@ public class MatchTests : EngineTest
         Wait(0.1f);
         Assert.Equal(3, Find("EnemySpawn").transform.childCount);
         Assert.Equal(3, Find("FriendSpawn").transform.childCount);
+
+        // The second confirm does not start the match again.
+        KillEnemies(1);
+        Wait(1f);
+        Assert.Equal("2", Count("EnemyTreasure"));
+        Assert.Equal("4", Count("PlayerTreasure"));
     }
 
     [Fact]
