@@ -102,11 +102,10 @@ public class IconCollectionManager : MonoBehaviour
         {
             iconObtained[i] = false;
             iconImages[i].sprite = lockedSprite;
+            // Only the icon keys go; leaderboard entries and look sensitivity stay.
+            PlayerPrefs.DeleteKey("Icon_" + i);
         }
 
         allUnlockedTriggered = false;
-        // DeleteAll wipes every PlayerPrefs key, including leaderboard entries and look
-        // sensitivity, not only the icon keys.
-        PlayerPrefs.DeleteAll();
     }
 }

@@ -240,8 +240,10 @@ public class MatchTests : EngineTest
         Assert.Equal(8, icons.GetAvailableIcons().Count);
         Assert.Equal(1, PlayerPrefs.GetInt("Icon_3"));
         Assert.False(icons.ClearIcon());
+        PlayerPrefs.SetFloat("XSPEED", 2f);
         icons.ResetAllIcons();
         Assert.Equal(10, icons.GetAvailableIcons().Count);
         Assert.False(PlayerPrefs.HasKey("Icon_3"));
+        Assert.Equal(2f, PlayerPrefs.GetFloat("XSPEED"));
     }
 }
