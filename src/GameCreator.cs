@@ -55,6 +55,15 @@ public class GameCreator : MonoBehaviour
         }
     }
 
+    // The gun may outlive this component, a duplicate included, so the handler leaves with it.
+    private void OnDestroy()
+    {
+        if(gun1 != null)
+        {
+            gun1.OnRaycastHit -= HandleRaycastHit;
+        }
+    }
+
     // Gunのイベントが発火したときに実行されるメソッド
     public void HandleRaycastHit(RaycastHit hitInfo)
     {
