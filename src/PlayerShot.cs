@@ -146,12 +146,12 @@ public class PlayerShot : MonoBehaviour
         }
 
 
-        // Quaternion x/y/z components are passed to Euler as if they were angles; the spawned
-        // bullet is removed after 1.5 seconds.
-        GameObject instTempBullet = Instantiate(bullet, firePoint.transform.position,Quaternion.Euler(rotator.transform.rotation.x, rooterObject.transform.rotation.y, rooterObject.transform.rotation.z));
+        // The bullet takes the camera's pitch and the body's yaw and roll, in degrees; it is
+        // removed after 1.5 seconds.
+        GameObject instTempBullet = Instantiate(bullet, firePoint.transform.position,Quaternion.Euler(rotator.transform.eulerAngles.x, rooterObject.transform.eulerAngles.y, rooterObject.transform.eulerAngles.z));
 
         instTempBullet.GetComponent<BulletController>().SetDirection(
-            Quaternion.Euler(rotator.transform.rotation.x, rooterObject.transform.rotation.y, rooterObject.transform.rotation.z),
+            Quaternion.Euler(rotator.transform.eulerAngles.x, rooterObject.transform.eulerAngles.y, rooterObject.transform.eulerAngles.z),
             rooterObject.transform.forward
         );
 
