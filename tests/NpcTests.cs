@@ -131,6 +131,7 @@ public class NpcTests : EngineTest
         controller.AlertCallback(new Vector3(2, 0, 2));
         Assert.True(controller.variables.hearAlert);
         controller.aimTarget = null;
+        controller.variables.hearAlert = false;
         controller.AlertCallback(new Vector3(3, 0, 3));
         Assert.True(controller.variables.hearAlert);
         Assert.Equal(new Vector3(3, 0, 3), controller.personalTarget);
