@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
     private AudioSource audioSource;
 
     int enemyDeathCount;
-    int friendDetahCount;
+    int friendDeathCount;
 
     bool inDark;
     WeaponManager weaponM;
@@ -100,13 +100,11 @@ public class GameManager : MonoBehaviour
         startPanel.SetActive(true);
         if (PlayerPrefs.HasKey("HPMax"))
         {
-            // "HPMax - HPMax +" cancels out, so this is a plain assignment. With no saved value
-            // the default is 30.
-            HPMax = HPMax - HPMax + PlayerPrefs.GetFloat("HPMax");
+            HPMax = PlayerPrefs.GetFloat("HPMax");
         }
         else
         {
-            HPMax = HPMax - HPMax + 30f;
+            HPMax = 30f;
         }
         subL = subCamera.GetComponent<AudioListener>();
         treasureB = treasureBoard.GetComponent<TresureLeaderboard2>();
@@ -310,12 +308,8 @@ public class GameManager : MonoBehaviour
             audioSource.PlayOneShot(countSound1);
             enemyDeathCount++;
             playerTreasureNumberText.GetComponent<Animator>().SetTrigger("Get");
-            // This check is always true here, since the outer branch already requires !inDark.
-            if (!inDark)
-            {
-                enemyTreasureNumber--;
-                playerTreasureNumber++;
-            }
+            enemyTreasureNumber--;
+            playerTreasureNumber++;
             if (enemyTreasureNumber <= 0)
             {
                 enemyTreasureNumber = 0;
@@ -345,7 +339,7 @@ public class GameManager : MonoBehaviour
     public void FriendDeath()
     {
         audioSource.PlayOneShot(countSound2);
-        friendDetahCount++;
+        friendDeathCount++;
 
         enemyTreasureNumberText.GetComponent<Animator>().SetTrigger("Get");
         if (!inDark)
@@ -395,8 +389,8 @@ public class GameManager : MonoBehaviour
         // Gives 125 more max ammo and drops the player 0.7 m above a random "ESpawn" point. With
         // no spawn points, Random.Range returns 0 and the index throws.
         weaponM.MaxAmmoPlus1(125);
-        int winWin = UnityEngine.Random.Range(0, spawnPoint.Length);
-        player.transform.position = spawnPoint[winWin].transform.position + new Vector3(0f, 0.7f, 0f);
+        int spawnIndex = UnityEngine.Random.Range(0, spawnPoint.Length);
+        player.transform.position = spawnPoint[spawnIndex].transform.position + new Vector3(0f, 0.7f, 0f);
         Camera.main.clearFlags = CameraClearFlags.Skybox;
         Camera.main.cullingMask = LayerMask.NameToLayer("Everything");
     }
