@@ -43,7 +43,7 @@ public class PlayerShot : MonoBehaviour
     bool aimingOK;
     bool raderOn;
 
-    GameObject gameManager2;
+    GameObject gameManager;
 
     GameManager manager;
 
@@ -90,8 +90,8 @@ public class PlayerShot : MonoBehaviour
         health = GetComponent<SimplePlayerHealth>();
 
         gunP = weapon[0].GetComponent<Gun>();
-        gameManager2 = GameObject.Find("GameManager");
-        manager = gameManager2.GetComponent<GameManager>();
+        gameManager = GameObject.Find("GameManager");
+        manager = gameManager.GetComponent<GameManager>();
         
         
     }
@@ -178,7 +178,7 @@ public class PlayerShot : MonoBehaviour
     private IEnumerator Rader()
     {
         nextRader = true;
-        yield return new WaitForSeconds(20f);
+        yield return new WaitForSeconds(raderMaxTime);
         raderOn = false;
     }
 
@@ -192,7 +192,6 @@ public class PlayerShot : MonoBehaviour
             {
                 damageOnce = true;
                 bloodEffect.enabled = true;
-                SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
                 health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
            
                 Invoke("DamageDelay", 0.3f);
@@ -203,7 +202,6 @@ public class PlayerShot : MonoBehaviour
             {
                 damageOnce = true;
                 bloodEffect.enabled = true;
-                SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
                 health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
                 
                 Invoke("DamageDelay", 0.3f);
@@ -213,7 +211,6 @@ public class PlayerShot : MonoBehaviour
             {
                 damageOnce = true;
                 bloodEffect.enabled = true;
-                SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
                 health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
                 
                 Invoke("DamageDelay", 0.3f);
@@ -223,7 +220,6 @@ public class PlayerShot : MonoBehaviour
             {
                 damageOnce = true;
                 bloodEffect.enabled = true;
-                SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
                 health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
                 
                 Invoke("DamageDelay", 0.3f);
@@ -233,7 +229,6 @@ public class PlayerShot : MonoBehaviour
             {
                 damageOnce = true;
                 bloodEffect.enabled = true;
-                SimplePlayerHealth health = GetComponent<SimplePlayerHealth>();
                 health.TakeDamage(other.transform.position, other.transform.position, 1, null, null);
               
                 Invoke("DamageDelay", 0.3f);
