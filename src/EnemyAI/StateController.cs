@@ -210,7 +210,6 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
                 coverLookup = go.AddComponent<CoverLookup>();
                 coverLookup.Setup(generalStats.coverMask);
             }
-            Vector3 odnow  = transform.TransformDirection(-Vector3.up);
 
             // Runs after the stats, animation component and cover lookup above are set, so the
             // state's enable actions can use them.
@@ -222,7 +221,7 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
         private GameObject weapon;
         private Animator _anim;
         private Vector3 weaponRotation;
-        private int anim2;
+        private int layer2StateHash;
         private CharacterController chara;
         private Vector3 dis;
         private bool isGround, onceAction, gameOverOK, infoOK;
@@ -307,12 +306,12 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
             if(this.gameObject.name == "BodyGuardA(Clone)"){
             // Compares the state of animator layer 2 with a stored hash. On a match the weapon
             // uses weaponRotation, otherwise a fixed rotation.
-            anim2 = _anim.GetCurrentAnimatorStateInfo(2).fullPathHash;
+            layer2StateHash = _anim.GetCurrentAnimatorStateInfo(2).fullPathHash;
             weapon.transform.localPosition = new Vector3(-0.223f, 0.064f, 0.017f);
-            if (anim2 != 1076365773)  {
+            if (layer2StateHash != 1076365773)  {
                 weapon.transform.localRotation = Quaternion.Euler(5.125f, 106.514f, -23.570f);
             }
-            if (anim2 == 1076365773)  {
+            if (layer2StateHash == 1076365773)  {
                 weapon.transform.localRotation = Quaternion.Euler(weaponRotation);
             }
             }
@@ -492,9 +491,9 @@ private float tmpDis, nearDis;                //一番近いノードを探す�
 
         private void FixedUpdate() 
         {
-            Vector3 odnow  = transform.TransformDirection(-Vector3.up);
+            Vector3 down = transform.TransformDirection(-Vector3.up);
             // Casts 1 unit along the local down axis. A hit lets Update re-enable the nav agent.
-            if (Physics.Raycast(transform.position , odnow , 1)){
+            if (Physics.Raycast(transform.position , down , 1)){
                 isGround = true;
             }
         }
