@@ -42,14 +42,14 @@ public class FriendBrainNew : MonoBehaviour
     EnemyHealth ene;
     SimplePlayerHealth hel;
     bool killOnce;
-    float stateSDisabledStartTime;
-    bool dash;
-    float tmpDis;
-    float nearDis;
     /// <summary>
     /// stateSDisabledStartTime starts at 0, not -1, so the first timeout is measured from scene
     /// start.
     /// </summary>
+    float stateSDisabledStartTime;
+    bool dash;
+    float tmpDis;
+    float nearDis;
     bool deathOnce;
     GameObject targetObj;
 
@@ -223,30 +223,30 @@ public class FriendBrainNew : MonoBehaviour
     /// </summary>
     public void Evade()
     {
-        int good = UnityEngine.Random.Range(0, 20);
-        if (good < 2)
+        int roll = UnityEngine.Random.Range(0, 20);
+        if (roll < 2)
         {
             return;
         }
-        if (good >= 2 && good < 6 && !dash)
+        if (roll >= 2 && roll < 6 && !dash)
         {
             dash = true;
             anim.SetTrigger("Dash2");
             Invoke("DashD", 0.6f);
         }
-        if (good >= 6 && good < 10 && !dash)
+        if (roll >= 6 && roll < 10 && !dash)
         {
             dash = true;
             anim.SetTrigger("Dash3");
             Invoke("DashD", 0.6f);
         }
-        if (good >= 10 && good < 15 && !dash)
+        if (roll >= 10 && roll < 15 && !dash)
         {
             dash = true;
             anim.SetTrigger("Dash");
             Invoke("DashD", 0.6f);
         }
-        if (good >= 15)
+        if (roll >= 15)
         {
             StopAllCoroutines();
             stateS.enabled = false;
