@@ -819,8 +819,8 @@ public class EnemyA5 : MonoBehaviour
             return;
         }
 
-        GameObject armorA = Instantiate(crackEffect, effectPoint.transform.position, effectPoint.transform.rotation);
-        Destroy(armorA, 2f);
+        GameObject crack = Instantiate(crackEffect, effectPoint.transform.position, effectPoint.transform.rotation);
+        Destroy(crack, 2f);
     }
 
     public bool Sword1()
@@ -865,15 +865,15 @@ public class EnemyA5 : MonoBehaviour
         return enemyDefenseP;
     }
 
-    public void WallStop1(bool tru)
+    public void WallStop1(bool colliding)
     {
         if(gameObject.tag == "Friend")
         {
-            wallCol1 = tru;
+            wallCol1 = colliding;
         }
     }
 
-    public void WallStop2(bool tru2)
+    public void WallStop2(bool colliding)
     {
         
     }

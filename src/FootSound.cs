@@ -17,7 +17,7 @@ public class FootSound : MonoBehaviour
     public AudioClip magicSound;
     public AudioClip dodgeSound;
     private FirstPersonCharacterController firstP;
-    private Animator anim2;
+    private Animator slideAnim;
     private InputAction magicAction;
     private UnityEngine.InputSystem.InputActionMap m_InputBindings, m_Move;
     private Animator anim;
@@ -51,7 +51,7 @@ public class FootSound : MonoBehaviour
         rb = transform.root.gameObject.GetComponent<Rigidbody>();
         gameManager = GameObject.Find("GameManager");
         firstP = transform.root.gameObject.GetComponent<FirstPersonCharacterController>();
-        anim2 = slideAnimObject.GetComponent<Animator>();
+        slideAnim = slideAnimObject.GetComponent<Animator>();
         anim = GetComponent<Animator>();
         
         // Enabling the "Weapons" and "Movement" maps here makes these actions live no matter what
@@ -83,7 +83,7 @@ public class FootSound : MonoBehaviour
         if (slideAction.WasPressedThisFrame() && isRun && slidingOK == false)
         {
             anim.SetTrigger("Slide");
-            anim2.SetTrigger("Slide");
+            slideAnim.SetTrigger("Slide");
         }
     }
 

@@ -41,15 +41,15 @@ public class SpawnObject : MonoBehaviour
     void Spawn ()
     {
         //オブジェクト群からランダムに選択して出現する
-        int x = Random.Range(0, spawnPoint.Length);
+        int pointIndex = Random.Range(0, spawnPoint.Length);
         //親を指定した「Spawnerオブジェクト」にして生成
-        GameObject enemy = Instantiate(
+        GameObject spawned = Instantiate(
             spawnObj,
-            spawnPoint[x].transform.position,
+            spawnPoint[pointIndex].transform.position,
             transform.rotation
         );
         // 親をSpawner（このスクリプトがついているオブジェクト）にする
-        enemy.transform.parent = transform;
+        spawned.transform.parent = transform;
 
     }
 }
