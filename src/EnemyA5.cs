@@ -1180,13 +1180,13 @@ public class EnemyA5 : MonoBehaviour
     void SearchEnemy2()
     {
         nearDis = 0;
-        int rndMax =  GameObject.FindGameObjectsWithTag("Friend").Length;
+        int friendCount =  GameObject.FindGameObjectsWithTag("Friend").Length;
         // Nineteen times in 20 the nearest Friend is chosen. Otherwise actor is chosen, and if
         // actor is null the previous aimTarget stays.
         if (UnityEngine.Random.Range(0, 20) != 0)
         {
             
-            if (rndMax != 0)
+            if (friendCount != 0)
             {
                 foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Friend"))
                 {
@@ -1358,15 +1358,6 @@ public class EnemyA5 : MonoBehaviour
             
 
 
-        if (killOnce == true)
-        {
-            anim.SetTrigger("Death");
-            return;
-        }
-        if (enemyTarget == null)
-        {
-            return;
-        }
         //プレイヤーとの距離を計算
         Vector3 mov2 = enemyTarget.position - transform.position;
         var distance = mov2.magnitude;
